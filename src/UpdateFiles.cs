@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -21,7 +22,7 @@ namespace BrasaLio.Castleon.Launcher
 		{
 			using (WebApiClient client = new WebApiClient())
 			{
-				List<UpdateFile> remoteFiles = client.Get<List<UpdateFile>>("http://www.brasalio.com/api/UpdateApi/GetFileList/Castleon2D");
+				List<UpdateFile> remoteFiles = client.Get<List<UpdateFile>>(ConfigurationManager.AppSettings["FileListUrl"]);
 				foreach (var remote in remoteFiles)
 				{
 					this.FileCompared(this, new FileCompareEventArgs(remote.Filename));

@@ -23,9 +23,9 @@ namespace BrasaLio.Castleon.Launcher
 			Timeout = timeout;
 		}
 		public WebApiClient(TimeSpan timeout)
-			: this(null, timeout)
+			: this()
 		{
-
+			Timeout = timeout;
 		}
 		public TResultType Get<TResultType>(string url)
 		{

@@ -47,6 +47,7 @@ namespace BrasaLio.Castleon.Launcher.Stubs
 		static void Serve(HttpListenerContext context, string folder)
 		{
 			string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
+			string local = Path.Combine(folder, path.TrimStart('/'));
 			byte[] body = null;
 			if (path.StartsWith(FileList))
 			{
@@ -64,9 +65,9 @@ namespace BrasaLio.Castleon.Launcher.Stubs
 					context.Response.ContentType = "application/json";
 				}
 			}
-			else if (File.Exists(Path.Combine(folder, path.TrimStart('/'))))
+			else if (File.Exists(local))
 			{
-				body = File.ReadAllBytes(Path.Combine(folder, path.TrimStart('/')));
+				body = File.ReadAllBytes(local);
 			}
 			context.Response.StatusCode = body == null ? 404 : 200;
 			if (body != null)

@@ -16,12 +16,14 @@ namespace BrasaLio.Castleon.Launcher.Tests
 		static readonly DateTime Time = new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 		readonly string ServerFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
 		readonly string Run = Guid.NewGuid().ToString();
+		readonly string Game;
 		readonly string LocalFolder;
 		readonly HttpListener Server;
 		readonly List<string> Events = new List<string>();
 
 		public UpdateFilesTests()
 		{
+			Game = Path.Combine(ServerFolder, "games", "Castleon2D", Run);
 			LocalFolder = Path.Combine(Path.GetDirectoryName(typeof(UpdateFiles).Assembly.Location), Run);
 			Server = UpdateApi.Start(new Uri(Url).GetLeftPart(UriPartial.Authority) + "/", ServerFolder);
 		}
@@ -35,21 +37,19 @@ namespace BrasaLio.Castleon.Launcher.Tests
 			}
 		}
 
-		string Put(string folder, string name, DateTime time)
+		void Put(string folder, string name, DateTime time)
 		{
 			string path = Path.Combine(folder, name);
 			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllText(path, folder + name);
 			File.SetLastWriteTimeUtc(path, time);
-			return path;
 		}
 
 		UpdateFiles LoadGame()
 		{
-			string game = Path.Combine(ServerFolder, "games", "Castleon2D", Run);
 			foreach (string name in new[] { "missing.dat", Path.Combine("sub", "nested.dat"), "older.dat", "newer.dat" })
 			{
-				Put(game, name, Time);
+				Put(Game, name, Time);
 			}
 			Put(LocalFolder, "older.dat", Time.AddDays(-1));
 			Put(LocalFolder, "newer.dat", Time.AddDays(1));
@@ -75,10 +75,9 @@ namespace BrasaLio.Castleon.Launcher.Tests
 			UpdateFiles files = LoadGame();
 			Events.Clear();
 			files.DownloadFiles();
-			string game = Path.Combine(ServerFolder, "games", "Castleon2D", Run);
 			foreach (string name in new[] { "missing.dat", Path.Combine("sub", "nested.dat"), "older.dat" })
 			{
-				Assert.Equal(File.ReadAllText(Path.Combine(game, name)), File.ReadAllText(Path.Combine(LocalFolder, name)));
+				Assert.Equal(File.ReadAllText(Path.Combine(Game, name)), File.ReadAllText(Path.Combine(LocalFolder, name)));
 			}
 			Assert.Equal(files.SelectMany(file => new[] { "started " + file.Filename, "completed " + file.Filename }), Events);
 		}

@@ -27,14 +27,21 @@ namespace BrasaLio.Castleon.Launcher
 			files.FileCompared += this.FileCompared;
 			files.FileDownloadStarted += this.FileDownloadEvent;
 			files.FileDownloadCompleted += this.FileDownloadedEvent;
-			files.Load();
-			Application.Current.Dispatcher.Invoke(() =>
+			try
 			{
-				Model.ProgressMax = files.Count;
-				Model.Current = 0;
-				Progress.Value = 0;
-			});
-			files.DownloadFiles();
+				files.Load();
+				Application.Current.Dispatcher.Invoke(() =>
+				{
+					Model.ProgressMax = files.Count;
+					Model.Current = 0;
+					Progress.Value = 0;
+				});
+				files.DownloadFiles();
+			}
+			catch (Exception ex)
+			{
+				Application.Current.Dispatcher.Invoke(() => StatusText.Text = ex.GetBaseException().Message);
+			}
 			LaunchGame();
 			Application.Current.Dispatcher.InvokeShutdown();
 		}
